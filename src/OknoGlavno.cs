@@ -802,9 +802,9 @@ namespace UserAccountsManager
                     organization.UpdateOrganizationUser(customerId, okno.usernames[i], path, okno.selectedNodePath);
                     DateTime poNalogi = DateTime.Now;
                     // The estimate is the duration of the user just moved multiplied by the users
-                    // left, counting the current one. For example, 3 seconds at i = 2 of 10 gives
-                    // 24 seconds. The text is shown with the next user.
-                    cas = "Do konca še približno " + ((poNalogi - pred).Seconds * (pocetno - i)).ToString() + " sekund.";
+                    // still to move, not counting the one just moved. For example, 3 seconds at
+                    // i = 2 of 10 gives 21 seconds. The text is shown with the next user.
+                    cas = "Do konca še približno " + ((poNalogi - pred).Seconds * (pocetno - i - 1)).ToString() + " sekund.";
                 }
             }
             catch (AppsException e1)
