@@ -558,11 +558,11 @@ namespace UserAccountsManager
         {
             try
             {
-                statusText.Text = "Berem uporabnike...";
+                // The status text and the list are set through Invoke because this runs on the
+                // worker thread and they belong to the UI thread.
+                this.Invoke((MethodInvoker)(() => { statusText.Text = "Berem uporabnike..."; }));
                 string path = (string)e.Argument;
 
-                // The list is cleared through Invoke because this runs on the worker thread and
-                // the ListView belongs to the UI thread.
                 this.Invoke((MethodInvoker)(() => { listView1.Items.Clear(); }));
 
                 organizationUsers = organization.RetrieveAllOrganizationUsersByOrgUnit(customerId, path);
@@ -794,10 +794,10 @@ namespace UserAccountsManager
                 for (int i = 0; i < pocetno; i++)
                 {
                     DateTime pred = DateTime.Now;
-                    // statusText is set here from the worker thread, not through Invoke.
-                    statusText.Text = "Premikam uporabnika " + okno.usernames[i] + " iz " + 
+                    // statusText is set through Invoke because this runs on the worker thread.
+                    this.Invoke((MethodInvoker)(() => { statusText.Text = "Premikam uporabnika " + okno.usernames[i] + " iz " + 
                                       okno.selectedNodeText +
-                                      " v " + orgUnit.Properties[2].Value + ". " + cas;
+                                      " v " + orgUnit.Properties[2].Value + ". " + cas; }));
                     // The user's current unit path is passed along with the target path.
                     organization.UpdateOrganizationUser(customerId, okno.usernames[i], path, okno.selectedNodePath);
                     DateTime poNalogi = DateTime.Now;

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -13,12 +14,15 @@ namespace UserAccountsManager.Tests
     public class OknoGlavnoTesti : Pomocnik
     {
         private OknoGlavno okno;
+        private bool statusIzOzadja;
 
         /* Odpre glavno okno in se prijavi kot skrbnik vzorčne domene */
         private void Zacni()
         {
             Odgovori("OknoLogin", o => Prijava(o, "Skrbnik123"));
             okno = new OknoGlavno();
+            Thread nit = Thread.CurrentThread;
+            Polje<ToolStripStatusLabel>(okno, "statusText").TextChanged += (s, e) => statusIzOzadja |= Thread.CurrentThread != nit;
             okno.Show();
             Cakaj(() => Drevo.Nodes.Count > 0 && !Polje<BackgroundWorker>(okno, "processFillUsers").IsBusy);
         }
@@ -29,6 +33,7 @@ namespace UserAccountsManager.Tests
         private void CakajSeznam()
         {
             Cakaj(() => !Polje<BackgroundWorker>(okno, "processFillUsers").IsBusy && !Polje<BackgroundWorker>(okno, "processMoveUsers").IsBusy);
+            Assert.False(statusIzOzadja, "Vrstica stanja spremenjena iz opravila v ozadju");
         }
 
         /* Izbira enote v drevesu; s podrobnostmi ali brez */
