@@ -611,11 +611,10 @@ namespace UserAccountsManager
                         item = new ListViewItem(orgUser.Properties[0].Value.Split('@')[0]);
                         item.SubItems.Add(orgUser.Properties[0].Value);
                         item.SubItems.Add("");
-                        // Without details the suspension state is not fetched, so every row is
-                        // tagged as active. Activation then skips these rows, and suspension acts
-                        // on all of them.
+                        // Without details the suspension state is not fetched, so the rows are left
+                        // untagged, and both activation and suspension act on all of them.
                         item.SubItems[1].Tag = false;
-                        item.SubItems[1].Tag = true;
+                        item.SubItems[1].Tag = null;
                         item.SubItems.Add("");
                     }
 
@@ -686,8 +685,8 @@ namespace UserAccountsManager
         {
             foreach (ListViewItem item in listView1.CheckedItems)
             {
-                // Only rows tagged as suspended are restored.
-                if (!(bool)item.SubItems[1].Tag)
+                // Rows tagged as active are skipped.
+                if (!true.Equals(item.SubItems[1].Tag))
                 {
                     // The user name is the part of the address before '@'.
                     service.RestoreUser(item.SubItems[1].Text.Split('@')[0]);
@@ -709,8 +708,8 @@ namespace UserAccountsManager
         {
             foreach (ListViewItem item in listView1.CheckedItems)
             {
-                // Only rows tagged as active are suspended.
-                if ((bool)item.SubItems[1].Tag)
+                // Rows tagged as suspended are skipped.
+                if (!false.Equals(item.SubItems[1].Tag))
                 {
                     service.SuspendUser(item.SubItems[1].Text.Split('@')[0]);
                 }

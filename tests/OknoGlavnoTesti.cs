@@ -121,6 +121,12 @@ namespace UserAccountsManager.Tests
             CakajSeznam();
             Assert.Equal("false", (string)Uporabnik("petra.zupan").Attribute("suspended"));
             Assert.Equal("Aktiven", Seznam.Items[1].SubItems[2].Text);
+            /* Brez podrobnosti stanje ni znano, aktivira se vsak označeni */
+            Enota("/Ucenci/1a", false);
+            Oznaci("nina.potocnik");
+            Klikni(okno, "buttonActivate");
+            CakajSeznam();
+            Assert.Equal("false", (string)Uporabnik("nina.potocnik").Attribute("suspended"));
         }
 
         [Fact]
