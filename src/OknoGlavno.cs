@@ -51,6 +51,7 @@ namespace UserAccountsManager
         OrganizationService organization;
         AppsExtendedFeed organizationUnits;
         AppsExtendedFeed organizationUsers;
+        string naslednjaPot;
 
         public OknoGlavno()
         {
@@ -549,8 +550,13 @@ namespace UserAccountsManager
         /* V ločenem opravilu se vsi prebrani uporabniki napolnijo v seznam */
         private void FillOrganizationUsers(string path)
         {
-            // RunWorkerAsync throws if a previous fill is still running, and that exception
-            // reaches the callers' catch blocks.
+            // While a previous fill is still running, the path is kept and read when that fill
+            // completes, so the last selected unit is shown.
+            if (processFillUsers.IsBusy)
+            {
+                naslednjaPot = path;
+                return;
+            }
             processFillUsers.RunWorkerAsync(path);
         }
 
@@ -636,6 +642,12 @@ namespace UserAccountsManager
         private void processFillUsers_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             statusText.Text = "Pripravljen";
+            if (naslednjaPot != null)
+            {
+                string path = naslednjaPot;
+                naslednjaPot = null;
+                FillOrganizationUsers(path);
+            }
         }
 
         /* Ob izbiri organizacijske skupine v drevesu se prikažejo uporabniki iz 
