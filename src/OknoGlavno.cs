@@ -521,13 +521,13 @@ namespace UserAccountsManager
                     node = new TreeNode(orgUnit.Properties[2].Value);
                     node.Tag = orgUnit;
                     node.Name = orgUnit.Properties[3].Value;
-                    // A unit is nested under its parent only if the parent, keyed by
-                    // Properties[1], is already a direct child of the root. Otherwise it is added
-                    // directly under the root, so only one level of nesting is built, and only
-                    // when parents come before their children in the feed.
-                    if (root.Nodes[orgUnit.Properties[1].Value] != null)
+                    // A unit is nested under its parent, keyed by Properties[1] and searched at
+                    // any depth. A unit whose parent is not yet in the tree is added directly
+                    // under the root, so parents must come before their children in the feed.
+                    TreeNode[] nadrejene = root.Nodes.Find(orgUnit.Properties[1].Value, true);
+                    if (nadrejene.Length > 0)
                     {
-                        root.Nodes[orgUnit.Properties[1].Value].Nodes.Add(node);
+                        nadrejene[0].Nodes.Add(node);
                     }
                     else
                     {
