@@ -695,6 +695,7 @@ namespace UserAccountsManager
            tudi kateri od aktivnih uporabnikov, se ta ne aktivira ponovno */
         private void aktivirajUporabnike()
         {
+            if (treeViewUporabniki.SelectedNode == null) return;
             foreach (ListViewItem item in listView1.CheckedItems)
             {
                 // Rows tagged as active are skipped.
@@ -718,6 +719,7 @@ namespace UserAccountsManager
            ponovno */
         private void suspendirajUporabnike()
         {
+            if (treeViewUporabniki.SelectedNode == null) return;
             foreach (ListViewItem item in listView1.CheckedItems)
             {
                 // Rows tagged as suspended are skipped.
@@ -757,6 +759,7 @@ namespace UserAccountsManager
            pogovorno okno. */
         private void premakniUporabnike()
         {
+            if (treeViewUporabniki.SelectedNode == null) return;
             OknoPremakni okno = new OknoPremakni();
             foreach (AtomEntry entry in organizationUnits.Entries)
             {
@@ -838,6 +841,7 @@ namespace UserAccountsManager
 
         private void buttonNovoGeslo_Click(object sender, EventArgs e)
         {
+            if (treeViewUporabniki.SelectedNode == null) return;
             RNGCryptoServiceProvider rand = new RNGCryptoServiceProvider();
             byte[] nakljucno = new byte[1];
             OknoGesla okno = new OknoGesla();
