@@ -900,6 +900,8 @@ namespace UserAccountsManager
                     SubItems.AddRange(new String[] { polnoIme, email, geslo });
             }
             okno.ShowDialog();
+            okno.Dispose();
+            rand.Dispose();
         }
 
         private void vizitkaToolStripMenuItem_Click(object sender, EventArgs e)
