@@ -597,13 +597,11 @@ namespace UserAccountsManager
                             // suspendirajUporabnike read it to skip users already in the wanted
                             // state.
                             item.SubItems[1].Tag = false;
-                            item.SubItems[1].Tag = false;
                             item.ImageIndex = 2;
                         }
                         else
                         {
                             item.SubItems.Add("Aktiven");
-                            item.SubItems[1].Tag = false;
                             item.SubItems[1].Tag = true;
                             item.ImageIndex = 1;
                         }
@@ -619,7 +617,6 @@ namespace UserAccountsManager
                         item.SubItems.Add("");
                         // Without details the suspension state is not fetched, so the rows are left
                         // untagged, and both activation and suspension act on all of them.
-                        item.SubItems[1].Tag = false;
                         item.SubItems[1].Tag = null;
                         item.SubItems.Add("");
                     }
