@@ -669,20 +669,17 @@ namespace UserAccountsManager
         /* Izberi vse uporabnike v seznamu za nadaljnje delo */
         private void checkBoxIzberiVse_CheckedChanged(object sender, EventArgs e)
         {
-            ListViewItem item;
             if (checkBoxIzberiVse.Checked)
             {
-                foreach (object o in listView1.Items)
+                foreach (ListViewItem item in listView1.Items)
                 {
-                    item = (ListViewItem)o;
                     item.Checked = true;
                 }
             }
             else
             {
-                foreach (object o in listView1.Items)
+                foreach (ListViewItem item in listView1.Items)
                 {
-                    item = (ListViewItem)o;
                     item.Checked = false;
                 }
             }
