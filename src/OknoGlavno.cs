@@ -843,37 +843,34 @@ namespace UserAccountsManager
             okno.domena = login.Domain;
             // The node label, not its path, is passed as the unit name.
             okno.organizacijskaEnota = treeViewUporabniki.SelectedNode.Text;
-            string email = "";
+            string uporabniskoIme = "";
             string ime = "";
             string priimek = "";
-            string polnoIme = "";
+            string eNaslov = "";
             string geslo = "";
             foreach (ListViewItem item in listView1.CheckedItems)
             {
-                // polnoIme first holds the full address and is reassigned the same value further
-                // down.
-                polnoIme = item.SubItems[1].Text;
-                email = polnoIme.Split('@')[0];
+                eNaslov = item.SubItems[1].Text;
+                uporabniskoIme = eNaslov.Split('@')[0];
                 ime = "";
                 priimek = "";
                 // The local part of the address is read as "first.last". Without a dot, the whole
                 // local part serves as both first and last name. Only the first two dot-separated
                 // pieces are used.
-                if (email.Contains('.'))
+                if (uporabniskoIme.Contains('.'))
                 {
-                    ime = email.Split('.')[0];
-                    priimek = email.Split('.')[1];
+                    ime = uporabniskoIme.Split('.')[0];
+                    priimek = uporabniskoIme.Split('.')[1];
                 }
                 else
                 {
-                    ime = email;
-                    priimek = email;
+                    ime = uporabniskoIme;
+                    priimek = uporabniskoIme;
                 }
                 // Capitalises the first letter and lowercases the rest. This indexes ime[0], so an
                 // address whose local part starts with a dot, or ends with one, would throw here.
                 ime = Char.ToUpper(ime[0]) + ime.Substring(1).ToLower();
                 priimek = Char.ToUpper(priimek[0]) + priimek.Substring(1).ToLower();
-                polnoIme = item.SubItems[1].Text;
                 geslo = "";
                 // The password is up to the first four letters of the first name, padded with
                 // random digits to eight characters. For example, "ana" gives "Ana" plus five
@@ -891,7 +888,7 @@ namespace UserAccountsManager
                 // password.
                 okno.listViewUporabniki.
                     Items.Add(ime + " " + priimek).
-                    SubItems.AddRange(new String[] { polnoIme, email, geslo });
+                    SubItems.AddRange(new String[] { eNaslov, uporabniskoIme, geslo });
             }
             okno.ShowDialog();
             okno.Dispose();
